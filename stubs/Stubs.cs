@@ -177,13 +177,8 @@ namespace R2API
 
     public class AssetBundleResourcesProvider
     {
-        public readonly string ModPrefix;
-        public readonly AssetBundle Bundle;
-
         public AssetBundleResourcesProvider(string modPrefix, AssetBundle bundle)
         {
-            ModPrefix = modPrefix;
-            Bundle = bundle;
         }
     }
 
