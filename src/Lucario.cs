@@ -49,7 +49,6 @@ namespace Raiden
             GameObject bodyPrefab = merc.bodyPrefab;
             Renderer[] rend = bodyPrefab.GetComponentsInChildren<Renderer>(true);
             ModelSkinController skinController = bodyPrefab.GetComponentInChildren<ModelSkinController>();
-            GameObject gameObject = skinController.gameObject;
 
             // The Commando body's first default material is cloned to reuse its shader; only the
             // colour, texture and emission properties are then changed on the copy.
@@ -72,7 +71,7 @@ namespace Raiden
                 Icon = MainAssetBundle.LoadAsset<Sprite>("portrait"),
                 Name = "Raiden",
                 NameToken = "Raiden",
-                RootObject = gameObject,
+                RootObject = skinController.gameObject,
                 BaseSkins = new SkinDef[]
                 {
                     skinController.skins[0]
